@@ -72,7 +72,7 @@ public class TimeManager : MonoBehaviour
     {
         while (lobbyId == null)
         {
-            winnerText = GameObject.Find("Canvas/WinnerText")?.GetComponent<Text>();
+            lobbyId = GameObject.Find("LobbyIdCarrier")?.GetComponent<LobbyIdCarrier>().GetLobbyId();
             yield return null;
         }
         Disconnect();
@@ -198,7 +198,7 @@ public class TimeManager : MonoBehaviour
 
     public void EndGame(string player)
     {
-        FindLobbyId();
+        StartCoroutine(FindLobbyId());
         Debug.Log("Game Ending");
         phase = "afterDestroy";
         activeTime = 0.05f;
