@@ -22,13 +22,16 @@ public class Match
         Run("wait 0.1");  // the first frame
     }
 
-    // Runs one command and returns what it prints.
-    public string Run(string line)
+    // Runs commands and returns what they print.
+    public string Run(params string[] lines) => string.Concat(lines.Select(Command));
+
+    string Command(string line)
     {
         string[] words = line.Trim().Split(' ', 3);
         World world = words[0] == "host" ? Host : words[0] == "client" ? Client : null;
         string rest = words.Length > 2 ? words[2] : "", output = "";
-        if (words[0] == "wait" && words.Length == 2)
+        if (words[0] == "") { }
+        else if (words[0] == "wait" && words.Length == 2)
         {
             for (int frame = 0; frame < Math.Round(double.Parse(words[1], CultureInfo.InvariantCulture) * 10); frame++)
             {

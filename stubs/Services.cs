@@ -66,8 +66,10 @@ namespace Unity.Services.Lobbies
         public Task<Lobby> CreateLobbyAsync(string lobbyName, int maxPlayers)
         {
             const string letters = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
+            var random = new System.Random(lobbies.Count);  // the same codes in each run of the process
             var lobby = new Lobby { Id = Guid.NewGuid().ToString(), MaxPlayers = maxPlayers };
-            lobby.LobbyCode = new string(Enumerable.Range(0, 6).Select(_ => letters[UnityEngine.Random.Range(0, letters.Length)]).ToArray());
+            while (lobby.LobbyCode == null || lobbies.Exists(l => l.LobbyCode == lobby.LobbyCode))
+                lobby.LobbyCode = new string(Enumerable.Range(0, 6).Select(_ => letters[random.Next(letters.Length)]).ToArray());
             lobbies.Add(lobby);
             return Join(lobby);
         }
