@@ -58,8 +58,9 @@ namespace Unity.Netcode
 
         public event Action<ulong, string, LoadSceneMode> OnLoadComplete;
 
-        // Loads the scene in every connected world, server first, spawns its NetworkBehaviours, then raises OnLoadComplete in each.
-        public void LoadScene(string sceneName, LoadSceneMode loadSceneMode)
+        // At the server's next frame, as a load takes time: loads the scene in every connected world, server first,
+        // spawns its NetworkBehaviours, then raises OnLoadComplete in each.
+        public void LoadScene(string sceneName, LoadSceneMode loadSceneMode) => manager.gameObject.world.rpcs.Add(() =>
         {
             World saved = World.Current;
             foreach (NetworkManager client in manager.clients)
@@ -74,7 +75,7 @@ namespace Unity.Netcode
                 World.Safe(() => client.SceneManager.OnLoadComplete?.Invoke(client.LocalClientId, sceneName, loadSceneMode));
             }
             World.Current = saved;
-        }
+        });
     }
 
     public abstract class NetworkVariableBase

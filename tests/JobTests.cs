@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using Unity.Services.Lobbies;
 using Unity.Services.Lobbies.Models;
 using UnityEngine;
@@ -120,7 +121,22 @@ public class JobTests
             Assert.NotNull(world.Get<FightTileScript>("EnemyTile 3 2"));
             Assert.Null(world.Get<UnityEngine.UI.Text>("Canvas/SelectButtons/AreaText"));
             Assert.Equal("Area: 10", world.Text("Canvas/DestroyUI/EnemyAreaText"));
+            Assert.DoesNotContain(world.Log, line => line.Contains("Exception"));
         }
+    }
+
+    [Fact]
+    public async Task TheFightGoesOnWhenAnAreaTextIsMissing()
+    {
+        Match match = Play.Started();
+        Task fight = Task.Run(() =>
+        {
+            match.Until(() => match.Client.Text("Canvas/DestroyUI/EnemyWeightText") == "Weight: 10");
+            match.Client.Do(() => Object.Destroy(GameObject.Find("Canvas/DestroyUI/EnemyWeightText")));
+            foreach (string phase in new[] { "destroyPause", "destroy", "destroyPause" })
+                match.Until(() => match.Client.Get<TimeManager>("TimeManager").phase == phase);
+        });
+        Assert.Same(fight, await Task.WhenAny(fight, Task.Delay(30000)));
     }
 
     [Fact]

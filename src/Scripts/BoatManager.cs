@@ -55,7 +55,7 @@ public class BoatManager : NetworkBehaviour
             playerWeightText = GameObject.Find("Canvas/DestroyUI/PlayerWeightText")?.GetComponent<Text>();
             enemyWeightText = GameObject.Find("Canvas/DestroyUI/EnemyWeightText")?.GetComponent<Text>();
 
-            if (playerAreaText == null)
+            if (playerAreaText == null || enemyAreaText == null || playerWeightText == null || enemyWeightText == null)
             {
                 yield return null;  // Wait for the next frame
                 timer += Time.deltaTime;

@@ -163,7 +163,7 @@ public class TimeManager : MonoBehaviour
                 destroyUI.SetActive(true);
                 Debug.Log("DESTROY");
                 LoadNewScene("Fight");
-                boatManager.ExchangeShots();
+                boatManager?.ExchangeShots();  // null until the Fight scene has loaded; nothing is shot yet
             }
             else if(phase == "destroy")
             {
