@@ -484,10 +484,10 @@ public class BoatManager : NetworkBehaviour
         return JsonUtility.FromJson<ToDestroyWrapper>(json).toDestroy;
     }
 
-    Boat DeserializeBoat(string json, int width, int height)
+    Boat DeserializeBoat(string json, int height, int width)
     {
         Boat boat = JsonUtility.FromJson<Boat>(json);
-        boat.RebuildNestedStructure(width, height);
+        boat.RebuildNestedStructure(height, width);
         return boat;
     }
 
@@ -594,35 +594,35 @@ public class BoatManager : NetworkBehaviour
         public void PrepareForSerialization()
         {
             flatTiles.Clear();
-            foreach (var row in tiles)
+            foreach (var column in tiles)
             {
-                if (row != null)
+                if (column != null)
                 {
-                    flatTiles.AddRange(row);
+                    flatTiles.AddRange(column);
                 }
             }
         }
 
-        public void RebuildNestedStructure(int width, int height)
+        public void RebuildNestedStructure(int height, int width)
         {
             tiles = new List<List<Tile>>();
             int index = 0;
-            for (int y = 0; y < height; y++)
+            for (int x = 0; x < width; x++)
             {
-                List<Tile> row = new List<Tile>();
-                for (int x = 0; x < width; x++)
+                List<Tile> column = new List<Tile>();
+                for (int y = 0; y < height; y++)
                 {
                     if (index < flatTiles.Count)
                     {
-                        row.Add(flatTiles[index]);
+                        column.Add(flatTiles[index]);
                         index++;
                     }
                     else
                     {
-                        row.Add(null);
+                        column.Add(null);
                     }
                 }
-                tiles.Add(row);
+                tiles.Add(column);
             }
         }
     }
