@@ -373,9 +373,7 @@ public class BoatManager : NetworkBehaviour
 
         UpdateText();
 
-        string serializedvariableBoat = SerializeBoat(boat);
-
-        SendBoatToClientClientRpc(serializedvariableBoat);
+        SendBoatToClientClientRpc(SerializeBoat(boat));
     }
 
     [ClientRpc]
@@ -408,9 +406,7 @@ public class BoatManager : NetworkBehaviour
 
         UpdateText();
 
-        string serializedvariableTiles = SerializeTiles(toDestroy);
-
-        SendTilesToClientClientRpc(serializedvariableTiles);
+        SendTilesToClientClientRpc(SerializeTiles(toDestroy));
         if (GetEnemyAreaWeight() < 0 && GetPlayerAreaWeight() < 0)
         {
             timeManager.EndGame("both");
