@@ -103,7 +103,7 @@ public class WaterTileScript : MonoBehaviour
             if (shopManager.CheckPrice(components[option].woodCost, components[option].stoneCost))
             {
                 shopManager.BuyComponent(components[option].woodCost, components[option].stoneCost);
-                GameObject obj = Instantiate(prefab, new Vector3(transform.position.x, transform.position.y), Quaternion.identity);
+                Instantiate(prefab, new Vector3(transform.position.x, transform.position.y), Quaternion.identity);
                 boatManager.CreateTile(option, (int)transform.position.x - 5, (int)transform.position.y - 3, weight);
                 occupied = true;
                 
@@ -118,7 +118,7 @@ public class WaterTileScript : MonoBehaviour
             if(shopManager.CheckPrice(components[option].woodCost, components[option].stoneCost))
             {
                 shopManager.BuyComponent(components[option].woodCost, components[option].stoneCost);
-                GameObject obj = Instantiate(prefab, new Vector3(transform.position.x, transform.position.y), Quaternion.identity);
+                Instantiate(prefab, new Vector3(transform.position.x, transform.position.y), Quaternion.identity);
                 boatManager.CreateComponent(option, (int)transform.position.x - 5, (int)transform.position.y - 3, weight);
                 building = true;
             }
